@@ -1,4 +1,4 @@
-// The start: builds the scene as the Unity scene and prefabs would, and plays typed frames.
+// The start: builds the scene and plays typed frames.
 using System;
 using UnityEngine;
 

@@ -165,13 +165,17 @@ public class HeroControl : MonoBehaviour {
 		}
 
 		ProcessMovement();
-
-		// Looking at a Random Monster
-		LookAtRandomMonster();
 		
 		// shoot hero arrow
 		if (Input.GetButtonDown ("Fire1")) {
 			FireArrow();	
+		}
+	}
+	
+	void OnAnimatorIK(int layerIndex) {
+		if (GameManager.IsPlaying) {
+			// Looking at a Random Monster
+			LookAtRandomMonster();
 		}
 	}
 	

@@ -24,6 +24,8 @@ public class PlayerDetection : MonoBehaviour {
 	}
 	
 	void OnTriggerExit(Collider c) { // lost sight of player
-		AIGP.RandomTarget();
+		if (c.transform == AIGP.target) {
+			AIGP.RandomTarget();
+		}
 	}
 }

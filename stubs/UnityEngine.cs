@@ -17,7 +17,7 @@ public struct Vector3 {
 	public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
 	public static Vector3 operator *(Vector3 a, float f) => new(a.x * f, a.y * f, a.z * f);
 	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-	public override string ToString() => string.Format("({0:0.00}, {1:0.00}, {2:0.00})", x, y, z);
+	public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
 }
 
 public struct Quaternion {
@@ -166,7 +166,6 @@ public class Collision {
 	public GameObject gameObject;
 }
 
-// Looks straight down: screen (x, y) is over world (x, z).
 public class Camera : Component {
 	public static Camera main;
 	public Ray ScreenPointToRay(Vector3 p) => new() { origin = new(p.x, transform.position.y, p.y), direction = Vector3.up * -1 };
@@ -176,7 +175,6 @@ public struct AnimatorStateInfo {
 	public int nameHash;
 }
 
-// Runs no state machine: the host sets the state.
 public class Animator : Component {
 	public AnimatorStateInfo state;
 	public Dictionary<string, float> floats = new();
@@ -237,6 +235,7 @@ public static class Engine {
 		var behaviours = Live<MonoBehaviour>();
 		behaviours.Where(started.Add).ToList().ForEach(b => Call(b, "Start"));
 		behaviours.Where(b => b.gameObject.activeInHierarchy).ToList().ForEach(b => Call(b, "Update"));
+		Live<Animator>().ForEach(a => Send(a.gameObject, "OnAnimatorIK", 0));
 		foreach (var r in routines.Where(r => r.due <= Time.time).ToList()) {
 			routines.Remove(r);
 			if (r.owner.gameObject.activeInHierarchy) Resume(r.owner, r.steps);

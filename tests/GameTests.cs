@@ -6,9 +6,8 @@ using Xunit;
 public class GameTests {
 	HeroControl hero = Program.Build(0);
 	GameObject monster = GameObject.FindWithTag("Monster");
-	Animator anim { get { return hero.GetComponent<Animator>(); } }
+	Animator anim => hero.GetComponent<Animator>();
 	
-	// Holds a monster still at (0, 0, z).
 	static AIGhostPath Hold(GameObject m, float z) {
 		m.transform.position = Vector3.forward * z;
 		AIGhostPath ai = m.GetComponent<AIGhostPath>();
@@ -90,7 +89,9 @@ public class GameTests {
 	public void MonstersPatrolAndChase() {
 		AIGhostPath ai = Hold(monster, 4);
 		Program.Step("1");
-		Hold((GameObject) Object.Instantiate(monster.GetComponent<MonsterControl>().offspring), 6);
+		AIGhostPath other = Hold((GameObject) Object.Instantiate(monster.GetComponent<MonsterControl>().offspring), 6);
+		Program.Step("1");
+		Hold(other.gameObject, 20);
 		Program.Step("1");
 		Assert.Same(hero.transform, ai.target);
 		hero.transform.position = Vector3.forward * -5;
