@@ -112,7 +112,7 @@ public class HeroControl : MonoBehaviour {
 				isMoving = vert != 0;
 
 				// Mathf.Sign(0) is 1, so only negative input reverses; backing up always uses
-				// multiplier 1.
+				// multiplier -1.
 				if (Mathf.Sign(vert) < 0) {
 					run = -1;	
 				}
